@@ -1,0 +1,21 @@
+namespace CodePlex.RightsManagement.TemplateSync
+{
+    internal class Program
+    {
+        private static void Main()
+        {
+            bool flag = Code.SyncTemplates();
+            
+            if(flag == true)
+            {
+                System.Console.Write("FINISHED: The operation completed successfully...");
+            }
+            else
+            {
+                System.Console.Write("FINISHED: The operation failed to complete successfully...");
+            }
+
+            System.Console.ReadKey(true);
+        }
+    }
+}
