@@ -37,23 +37,24 @@ class Handler(BaseHTTPRequestHandler):
     def do_POST(self):
         body = self.rfile.read(int(self.headers.get("Content-Length", 0)))
         operation = self.headers.get("SOAPAction", "").strip('"').rsplit("/", 1)[-1]
-        found = templates(self.server.folder)
         if self.path != PATH or operation not in ("AcquireTemplateInformation", "AcquireTemplates"):
             self.send_error(404)
             return
+        found = templates(self.server.folder)
         if operation == "AcquireTemplateInformation":
-            items = [(g, h, None) for g, (h, _) in found.items()]
-            result = "<ServerPublicKey></ServerPublicKey><GuidHashCount>%d</GuidHashCount>" % len(items)
-            result += "".join("<GuidHash><Guid>%s</Guid><Hash>%s</Hash></GuidHash>" % (g, h) for g, h, _ in items)
+            count = len(found)
+            result = "<ServerPublicKey></ServerPublicKey><GuidHashCount>%d</GuidHashCount>" % count
+            result += "".join("<GuidHash><Guid>%s</Guid><Hash>%s</Hash></GuidHash>" % (g, h) for g, (h, _) in found.items())
         else:
             asked = [str(uuid.UUID(e.text.strip("{}"))) for e in ET.fromstring(body).iter("{%s}string" % NS)]
-            items = [(g, found[g][0], found[g][1]) for g in asked if g in found]
+            items = [(g,) + found[g] for g in asked if g in found]
+            count = len(items)
             result = "".join("<GuidTemplate><Guid>%s</Guid><Hash>%s</Hash><Template>%s</Template></GuidTemplate>"
                              % (g, h, escape(t)) for g, h, t in items)
         reply = ('<?xml version="1.0" encoding="utf-8"?><soap:Envelope xmlns:soap="http://schemas.xmlsoap.org/soap/envelope/">'
                  '<soap:Body><{0}Response xmlns="{1}"><{0}Result>{2}</{0}Result></{0}Response></soap:Body></soap:Envelope>'
                  .format(operation, NS, result)).encode("utf-8")
-        print("%s %d" % (operation, len(items)), flush=True)
+        print("%s %d" % (operation, count), flush=True)
         self.send_response(200)
         self.send_header("Content-Type", "text/xml; charset=utf-8")
         self.send_header("Content-Length", str(len(reply)))
