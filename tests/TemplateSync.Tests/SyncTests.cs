@@ -36,8 +36,7 @@ namespace CodePlex.RightsManagement.TemplateSync.Tests
                 string[] Files = Cluster.StoreFiles;
                 Assert.EndsWith(Success, Cluster.RunTemplateSync());
                 Assert.Equal(Files, Cluster.StoreFiles);
-                Assert.Equal("AcquireTemplateInformation 2", Cluster.Requests.Last());
-                Assert.Single(Cluster.Requests, Request => Request.StartsWith("AcquireTemplates "));
+                Assert.Equal(new[] { "AcquireTemplateInformation 2", "AcquireTemplates 2", "AcquireTemplateInformation 2" }, Cluster.Requests);
             }
         }
 
