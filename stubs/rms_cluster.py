@@ -46,8 +46,9 @@ class Handler(BaseHTTPRequestHandler):
             result = "<ServerPublicKey></ServerPublicKey><GuidHashCount>%d</GuidHashCount>" % count
             result += "".join("<GuidHash><Guid>%s</Guid><Hash>%s</Hash></GuidHash>" % (g, h) for g, (h, _) in found.items())
         else:
-            asked = [str(uuid.UUID(e.text.strip("{}"))) for e in ET.fromstring(body).iter("{%s}string" % NS)]
-            items = [(g,) + found[g] for g in asked if g in found]
+            # each Guid is answered in the form it was asked for
+            asked = [(str(uuid.UUID(e.text.strip("{}"))), e.text) for e in ET.fromstring(body).iter("{%s}string" % NS)]
+            items = [(a,) + found[g] for g, a in asked if g in found]
             count = len(items)
             result = "".join("<GuidTemplate><Guid>%s</Guid><Hash>%s</Hash><Template>%s</Template></GuidTemplate>"
                              % (g, h, escape(t)) for g, h, t in items)

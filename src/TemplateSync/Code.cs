@@ -618,13 +618,13 @@ namespace CodePlex.RightsManagement.TemplateSync
                 {
                     case Delta.Changed:
                         DeleteTemplate(TemplateDelta.Key, LocalTemplateHashes[TemplateDelta.Key], TemplateLocation);
-                        WriteTemplate(GuidTemplates.Find(delegate(GuidTemplate t) { return t.Guid == TemplateDelta.Key.ToString(); }), TemplateLocation);
+                        WriteTemplate(GuidTemplates.Find(delegate(GuidTemplate t) { return new Guid(t.Guid) == TemplateDelta.Key; }), TemplateLocation);
                         break;
                     case Delta.Removed:
                         DeleteTemplate(TemplateDelta.Key, LocalTemplateHashes[TemplateDelta.Key], TemplateLocation);
                         break;
                     case Delta.New:
-                        WriteTemplate(GuidTemplates.Find(delegate(GuidTemplate t) { return t.Guid == TemplateDelta.Key.ToString(); }), TemplateLocation);
+                        WriteTemplate(GuidTemplates.Find(delegate(GuidTemplate t) { return new Guid(t.Guid) == TemplateDelta.Key; }), TemplateLocation);
                         break;
                     default:
                         break;
