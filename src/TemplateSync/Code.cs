@@ -78,7 +78,15 @@ namespace CodePlex.RightsManagement.TemplateSync
             Dictionary<Guid, Delta> TemplateDeltas = CalculateTemplateDeltas(LocalTemplateHashes, ClusterTemplateHashes);
 
             // Process the deltas.
-            ProcessTemplateDeltas(TemplateDeltas, LocalTemplateHashes, ClusterUri, TemplateLocation);
+            try
+            {
+                ProcessTemplateDeltas(TemplateDeltas, LocalTemplateHashes, ClusterUri, TemplateLocation);
+            }
+            catch (Exception Ex)
+            {
+                AddLogEntry("Processing the template deltas failed with the following error: " + Ex.Message, LogLevel.Error);
+                return false;
+            }
 
             // Return true.
             return true;

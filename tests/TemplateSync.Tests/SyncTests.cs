@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Threading;
 using CodePlex.RightsManagement.TemplateSync.WebService;
 using Xunit;
@@ -79,6 +81,36 @@ namespace CodePlex.RightsManagement.TemplateSync.Tests
                 string Output = Cluster.RunTemplateSync();
 
                 Assert.Contains("Could not connect", Output);
+                Assert.EndsWith(Failure, Output);
+                Assert.Equal(new[] { Cluster.FileName(Guid, "Hash") }, Cluster.StoreFiles);
+            }
+        }
+
+        [Fact]
+        public void SyncFailsAndLeavesTheStoreWhenTheClusterIsLostWhileTemplatesAreFetched()
+        {
+            using (Cluster Cluster = new Cluster())
+            {
+                Guid Guid = Guid.NewGuid();
+                File.WriteAllText(Path.Combine(Cluster.Store, Cluster.FileName(Guid, "Hash")), Cluster.Template(Guid));
+                Cluster.Register();
+                // A cluster that lists the template as changed, then stops before the templates are fetched.
+                HttpListener Listener = new HttpListener();
+                Listener.Prefixes.Add("http://127.0.0.1:" + Cluster.Port + "/");
+                Listener.Start();
+                Listener.BeginGetContext(Result =>
+                {
+                    HttpListenerContext Context = Listener.EndGetContext(Result);
+                    Context.Response.ContentType = "text/xml; charset=utf-8";
+                    Context.Response.KeepAlive = false;
+                    Context.Response.Close(Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>"
+                        + "<AcquireTemplateInformationResponse xmlns=\"http://microsoft.com/DRM/TemplateDistributionService\"><AcquireTemplateInformationResult><GuidHashCount>1</GuidHashCount>"
+                        + "<GuidHash><Guid>{" + Guid + "}</Guid><Hash>NewHash</Hash></GuidHash></AcquireTemplateInformationResult></AcquireTemplateInformationResponse></soap:Body></soap:Envelope>"), true);
+                    Listener.Stop();
+                }, null);
+
+                string Output = Cluster.RunTemplateSync();
+
                 Assert.EndsWith(Failure, Output);
                 Assert.Equal(new[] { Cluster.FileName(Guid, "Hash") }, Cluster.StoreFiles);
             }
