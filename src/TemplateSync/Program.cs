@@ -4,9 +4,7 @@ namespace CodePlex.RightsManagement.TemplateSync
     {
         private static void Main()
         {
-            bool flag = Code.SyncTemplates();
-            
-            if(flag == true)
+            if (Code.SyncTemplates())
             {
                 System.Console.Write("FINISHED: The operation completed successfully...");
             }
