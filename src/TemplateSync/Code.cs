@@ -142,7 +142,7 @@ namespace CodePlex.RightsManagement.TemplateSync
         {
             AddLogEntry("Attempting to get the URI of the AD-RMS cluster from the Service Connection Point (SCP) in Active Directory (AD)...", LogLevel.Verbose);
             DirectoryEntry SCP;
-            String DNCName;
+            string DNCName;
             string ClusterUri = null;
 
             // Attempt to connect to AD.
@@ -470,7 +470,7 @@ namespace CodePlex.RightsManagement.TemplateSync
             ClusterVersionData.MinimumVersion = Settings.Default.MinimumVersion;
             ClusterVersionData.MaximumVersion = Settings.Default.MaximumVersion;
             WebService.VersionDataValue = ClusterVersionData;
-            List<string> GuidStrings = new System.Collections.Generic.List<string>(); 
+            List<string> GuidStrings = new List<string>();
 
             foreach (Guid TemplateGuid in TemplateGuids)
             {
@@ -494,8 +494,7 @@ namespace CodePlex.RightsManagement.TemplateSync
                     CountInner = GuidStrings.Count - IndexBase;
                 }
 
-                List<GuidTemplate> Buffer = new List<GuidTemplate>(WebService.AcquireTemplates(GuidStrings.GetRange(IndexBase, CountInner).ToArray()));
-                GuidTemplates.AddRange(Buffer);
+                GuidTemplates.AddRange(WebService.AcquireTemplates(GuidStrings.GetRange(IndexBase, CountInner).ToArray()));
                 IndexBase += CountInner;
             }
 
@@ -523,7 +522,6 @@ namespace CodePlex.RightsManagement.TemplateSync
 
         private static KeyValuePair<Guid, string> DecodeFileName(string FileName)
         {
-            KeyValuePair<Guid, string> Pair;
             Guid TemplateGuid;
             string TemplateHash;
             string[] Components = FileName.Split(new char[] { '-' });
@@ -543,8 +541,7 @@ namespace CodePlex.RightsManagement.TemplateSync
             }
 
             TemplateHash = Components[1];
-            Pair = new KeyValuePair<Guid, string>(TemplateGuid, TemplateHash);
-            return Pair;
+            return new KeyValuePair<Guid, string>(TemplateGuid, TemplateHash);
         }
 
         // ************************************************************************
@@ -652,7 +649,7 @@ namespace CodePlex.RightsManagement.TemplateSync
             try
             {
                 Directory.CreateDirectory(TemplateLocation);
-                File.WriteAllText(Path.ToString(), Template.Template);
+                File.WriteAllText(Path, Template.Template);
             }
             catch
             {
@@ -766,8 +763,7 @@ namespace CodePlex.RightsManagement.TemplateSync
             FileName.Append(EncodeGuid(Guid));
             FileName.Append(".");
             FileName.Append(Settings.Default.TemplateFileExtension);
-            string NewFileName = FileName.ToString();
-            return NewFileName;
+            return FileName.ToString();
         }
 
         // ************************************************************************
@@ -798,7 +794,7 @@ namespace CodePlex.RightsManagement.TemplateSync
         {
             LogLevel CurrentLogLevel = (LogLevel)Settings.Default.LogLevel;
 
-            if ((int)CurrentLogLevel > (int)LogLevel)
+            if (CurrentLogLevel > LogLevel)
                 return;
 
             Console.WriteLine(Message);
