@@ -479,23 +479,23 @@ namespace CodePlex.RightsManagement.TemplateSync
             
             List<GuidTemplate> GuidTemplates = new List<GuidTemplate>();
             int IndexBase = 0;
-            int Count = Settings.Default.MaximumTemplatesPerRequest;
-            int CountInner;
+            int MaximumCount = Settings.Default.MaximumTemplatesPerRequest;
+            int RequestCount;
 
             while (IndexBase != GuidStrings.Count)
             {
                 // Determine the number of templates to request.
-                if ((GuidStrings.Count - IndexBase) > Count)
+                if ((GuidStrings.Count - IndexBase) > MaximumCount)
                 {
-                    CountInner = Count;
+                    RequestCount = MaximumCount;
                 }
                 else
                 {
-                    CountInner = GuidStrings.Count - IndexBase;
+                    RequestCount = GuidStrings.Count - IndexBase;
                 }
 
-                GuidTemplates.AddRange(WebService.AcquireTemplates(GuidStrings.GetRange(IndexBase, CountInner).ToArray()));
-                IndexBase += CountInner;
+                GuidTemplates.AddRange(WebService.AcquireTemplates(GuidStrings.GetRange(IndexBase, RequestCount).ToArray()));
+                IndexBase += RequestCount;
             }
 
             return GuidTemplates;
@@ -737,14 +737,14 @@ namespace CodePlex.RightsManagement.TemplateSync
         private static string ConvertServiceUri(string ClusterUri)
         {
             string NewClusterUri = ClusterUri;
-            int u = NewClusterUri.IndexOf("/_wmcs", StringComparison.CurrentCultureIgnoreCase);
+            int WmcsIndex = NewClusterUri.IndexOf("/_wmcs", StringComparison.CurrentCultureIgnoreCase);
 
-            if (u == -1)
+            if (WmcsIndex == -1)
             {
                 return null;
             }
 
-            NewClusterUri = NewClusterUri.Substring(0, u);
+            NewClusterUri = NewClusterUri.Substring(0, WmcsIndex);
             NewClusterUri += Settings.Default.WebServicePath;
             return NewClusterUri;
         }
