@@ -2,7 +2,6 @@ namespace CodePlex.RightsManagement.TemplateSync.WebService {
     using System;
     using System.CodeDom.Compiler;
     using System.Diagnostics;
-    using System.Runtime.CompilerServices;
     using System.Web.Services;
     using System.Web.Services.Protocols;
     using System.ComponentModel;
@@ -24,10 +23,6 @@ namespace CodePlex.RightsManagement.TemplateSync.WebService {
         private System.Threading.SendOrPostCallback AcquireTemplatesOperationCompleted;
         
         private bool useDefaultCredentialsSetExplicitly;
-
-        private AcquireTemplateInformationCompletedEventHandler acquireTemplateInformationCompletedHandler;
-
-        private AcquireTemplatesCompletedEventHandler acquireTemplatesCompletedHandler;
         
         /// <remarks/>
         public TemplateDistributionWebService() {
@@ -66,27 +61,10 @@ namespace CodePlex.RightsManagement.TemplateSync.WebService {
         }
         
         /// <remarks/>
-        public event AcquireTemplateInformationCompletedEventHandler AcquireTemplateInformationCompleted {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add {
-                this.acquireTemplateInformationCompletedHandler = (AcquireTemplateInformationCompletedEventHandler)System.Delegate.Combine(this.acquireTemplateInformationCompletedHandler, value);
-            }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove {
-                this.acquireTemplateInformationCompletedHandler = (AcquireTemplateInformationCompletedEventHandler)System.Delegate.Remove(this.acquireTemplateInformationCompletedHandler, value);
-            }
-        }
+        public event AcquireTemplateInformationCompletedEventHandler AcquireTemplateInformationCompleted;
+        
         /// <remarks/>
-        public event AcquireTemplatesCompletedEventHandler AcquireTemplatesCompleted {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add {
-                this.acquireTemplatesCompletedHandler = (AcquireTemplatesCompletedEventHandler)System.Delegate.Combine(this.acquireTemplatesCompletedHandler, value);
-            }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove {
-                this.acquireTemplatesCompletedHandler = (AcquireTemplatesCompletedEventHandler)System.Delegate.Remove(this.acquireTemplatesCompletedHandler, value);
-            }
-        }
+        public event AcquireTemplatesCompletedEventHandler AcquireTemplatesCompleted;
 
         /// <remarks/>
         [SoapHeader("VersionDataValue", Direction=SoapHeaderDirection.InOut)]
@@ -110,9 +88,9 @@ namespace CodePlex.RightsManagement.TemplateSync.WebService {
         }
         
         private void OnAcquireTemplateInformationOperationCompleted(object arg) {
-            if ((this.acquireTemplateInformationCompletedHandler != null)) {
+            if ((this.AcquireTemplateInformationCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.acquireTemplateInformationCompletedHandler(this, new AcquireTemplateInformationCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.AcquireTemplateInformationCompleted(this, new AcquireTemplateInformationCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -140,9 +118,9 @@ namespace CodePlex.RightsManagement.TemplateSync.WebService {
         }
         
         private void OnAcquireTemplatesOperationCompleted(object arg) {
-            if ((this.acquireTemplatesCompletedHandler != null)) {
+            if ((this.AcquireTemplatesCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.acquireTemplatesCompletedHandler(this, new AcquireTemplatesCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.AcquireTemplatesCompleted(this, new AcquireTemplatesCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
